@@ -165,7 +165,7 @@ public class GameManager : MonoBehaviour
 
         // DieOnce and WinOnce stop this from re-showing the bar after the end screens have hidden
         // it.
-        if (Globals.Shields >= 0 && WinOnce == 0)
+        if (Globals.Shields > 0 && WinOnce == 0)
         {
             if (DieOnce == 0)
             {
