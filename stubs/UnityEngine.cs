@@ -50,7 +50,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName)
         {
-            foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>().ToList())
+            foreach (MonoBehaviour behaviour in Behaviours.ToList())
             {
                 Engine.Call(behaviour, methodName);
             }
