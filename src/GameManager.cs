@@ -285,8 +285,11 @@ public class GameManager : MonoBehaviour
     IEnumerator FadeWin()
     {
         // Saves this scene's build index, which LevelClick compares with level numbers, so build
-        // order decides what unlocks.
-        PlayerPrefs.SetInt("LevelReached", SceneManager.GetActiveScene().buildIndex);
+        // order decides what unlocks; replaying an earlier level keeps the higher one saved.
+        if (SceneManager.GetActiveScene().buildIndex > PlayerPrefs.GetInt("LevelReached"))
+        {
+            PlayerPrefs.SetInt("LevelReached", SceneManager.GetActiveScene().buildIndex);
+        }
 
         CanvasGroup canvasGroup = WinPanel.GetComponent<CanvasGroup>();
 

@@ -100,6 +100,10 @@ public class GameTests
         Engine.Play(0.3f);
         Assert.True(Manager.WinPanel.GetComponent<CanvasGroup>().alpha >= 1);
         Assert.True(Manager.ResultsPanel.activeSelf && Manager.MissionPassed.activeSelf && Manager.NextButton.activeSelf);
+        PlayerPrefs.SetInt("LevelReached", 3);
+        Program.Load("Level1", "BossKilled=2");
+        Engine.Play(0.1f);
+        Assert.Equal(3, PlayerPrefs.GetInt("LevelReached"));
     }
 
     [Fact]
